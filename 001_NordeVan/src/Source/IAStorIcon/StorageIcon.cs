@@ -229,10 +229,10 @@ namespace IAStorIcon
             }
 
             this.mMenuTitle.Text = this.PlatformString;
-            this.mMenuShowInfo.Text = StorageIconL10N.I_1_0_3;
-            this.mMenuShowError.Text = StorageIconL10N.I_1_0_5;
-            this.mMenuShowWarning.Text = StorageIconL10N.I_1_0_4;
-            this.mOpenUIConsole.Text = StorageIconL10N.I_1_0_2;
+            this.mMenuShowInfo.Text = StorageIconL10N.I_3_0_4;
+            this.mMenuShowError.Text = StorageIconL10N.I_3_0_14;
+            this.mMenuShowWarning.Text = StorageIconL10N.I_3_0_5;
+            this.mOpenUIConsole.Text = StorageIconL10N.I_1_0_1;
             this.mMenuTitle.Font = new System.Drawing.Font( this.mMenuTitle.Font, System.Drawing.FontStyle.Bold );
             this.mMenuShowError.CheckOnClick = true;
             this.mMenuShowWarning.CheckOnClick = true;

@@ -10,7 +10,7 @@ namespace IAStorIcon
 
         /// <param name="instance">ISubscriber callback instance</param>
         public DataMgrSvcConnectionProxy(ISubscriber instance)
-            : base(instance)
+            : base(instance, "IAStorDataMgrSvc")
         {
         }
         #endregion
