@@ -32,7 +32,9 @@ namespace IAStorDataMgrSvc
                 Subscribers[OperationContext.Current.SessionId] = subscriber;
             Console.WriteLine("subscribed ({0})", Subscribers.Count);
             var state = CurrentState;
-            ThreadPool.QueueUserWorkItem(_ => Send(subscriber, state));
+            // Mono's duplex client takes a callback that arrives before the reply for that reply:
+            // the state goes out once the reply has.
+            ThreadPool.QueueUserWorkItem(_ => { Thread.Sleep(200); Send(subscriber, state); });
             return true;
         }
 
