@@ -28,8 +28,6 @@ namespace IAStorUtil.Preferences
     {
         public const string FileName = "NAISettings.xml";
 
-        static readonly XmlSerializer mSerializer = new XmlSerializer( typeof( TrayIconSettings ) );
-
         public TrayIconSettings()
         {
             ShowIcon = ShowInfo = ShowWarning = ShowError = true;
@@ -40,31 +38,74 @@ namespace IAStorUtil.Preferences
         public bool ShowWarning { get; set; }
         public bool ShowError { get; set; }
 
-        static string SettingsFile
-        {
-            get { return Path.Combine( SystemPreferencesBuilder.PathtoUserFile, FileName ); }
-        }
-
         /// <summary>
         /// Reads the settings; every flag is on when the file is missing.
         /// </summary>
         public static TrayIconSettings Create()
         {
-            if( !File.Exists( SettingsFile ) )
-            {
-                return new TrayIconSettings();
-            }
-            using( var stream = new FileStream( SettingsFile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite | FileShare.Delete ) )
-            {
-                return ( TrayIconSettings )mSerializer.Deserialize( stream );
-            }
+            return SettingsFile.Read<TrayIconSettings>( FileName );
         }
 
         public void Write()
         {
-            using( var writer = new StreamWriter( SettingsFile, false ) )
+            SettingsFile.Write( FileName, this );
+        }
+    }
+
+    /// <summary>
+    /// Which event severities are emailed, kept in EmailSettings.xml beside NAISettings.xml.
+    /// </summary>
+    [XmlRoot( "EmailSettings" )]
+    public class EmailSettings
+    {
+        public const string FileName = "EmailSettings.xml";
+
+        public EmailSettings()
+        {
+            EmailInfo = EmailWarning = EmailError = true;
+        }
+
+        public bool EmailInfo { get; set; }
+        public bool EmailWarning { get; set; }
+        public bool EmailError { get; set; }
+
+        /// <summary>
+        /// Reads the settings; every severity is emailed when the file is missing.
+        /// </summary>
+        public static EmailSettings Create()
+        {
+            return SettingsFile.Read<EmailSettings>( FileName );
+        }
+
+        public void Write()
+        {
+            SettingsFile.Write( FileName, this );
+        }
+    }
+
+    /// <summary>
+    /// Reads and writes a settings class as XML in the per-user folder.
+    /// </summary>
+    static class SettingsFile
+    {
+        internal static T Read<T>( string fileName ) where T : new()
+        {
+            string path = Path.Combine( SystemPreferencesBuilder.PathtoUserFile, fileName );
+            if( !File.Exists( path ) )
             {
-                mSerializer.Serialize( writer, this );
+                return new T();
+            }
+            using( var stream = new FileStream( path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite | FileShare.Delete ) )
+            {
+                return ( T )new XmlSerializer( typeof( T ) ).Deserialize( stream );
+            }
+        }
+
+        internal static void Write<T>( string fileName, T settings )
+        {
+            using( var writer = new StreamWriter( Path.Combine( SystemPreferencesBuilder.PathtoUserFile, fileName ), false ) )
+            {
+                new XmlSerializer( typeof( T ) ).Serialize( writer, settings );
             }
         }
     }

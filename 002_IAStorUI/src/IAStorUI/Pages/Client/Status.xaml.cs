@@ -1,6 +1,10 @@
 using IAStorViewModel;
+using IAStorViewModel.CreateVolume;
+using IAStorUI.Actions;
 using IAStorUI.Pages.Common;
+using IAStorUI.Pages.Dialogs;
 using System.Windows;
+using System.Windows.Controls;
 
 namespace IAStorUI.Pages.Client
 {
@@ -32,6 +36,25 @@ namespace IAStorUI.Pages.Client
 		{
 			var vm = DataContext as BaseViewModel;
 			vm?.InitializeViewModel();
+		}
+		/// <summary>
+		/// Handles the Click event of the simple create buttons: confirms and creates a volume of the button's type on free disks.
+		/// </summary>
+		/// <param name="sender">The button clicked, whose Tag is the RAID level.</param>
+		/// <param name="e">The <see cref="System.Windows.RoutedEventArgs"/> instance containing the event data.</param>
+		private void SimpleCreateButton_Click(object sender, RoutedEventArgs e)
+		{
+			var proposal = new ProposedNewArrayViewModel((string)((Button)sender).Tag);
+			if (!proposal.CanCreate)
+			{
+				proposal.Dispose();
+				return;
+			}
+			var dialog = new SimpleCreateConfirm { DataContext = proposal };
+			if (!dialog.ShowDialog() && proposal.FailureMessage != null)
+			{
+				FailedAction.FailedActionMessage(null, proposal.FailureMessage);
+			}
 		}
 	}
 }

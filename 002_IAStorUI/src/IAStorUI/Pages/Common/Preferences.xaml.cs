@@ -49,6 +49,7 @@ namespace IAStorUI.Pages.Common
 			var systemVM = new PreferencesSystemPageViewModel();
 			((BaseViewModel)systemVM).PropertyChanged += PageViewModel_PropertyChanged;
 			SSystemPage.DataContext = systemVM;
+			systemVM.InitializeViewModel();
 
 			Subpages.Add(SSystemPage);
 
@@ -76,7 +77,7 @@ namespace IAStorUI.Pages.Common
 						{
 							SubMenu.DataContext = this;
 							DataContext = newPAge.DataContext;
-							SubPageContentFrame.Navigate(new Uri(newPAge.PageSource, UriKind.RelativeOrAbsolute));
+							SubPageContentFrame.Navigate(newPAge);
 							Grid.SetColumn(SelectedItemBorder, MenuPageContentColumn);
 							CurrentSubpage = newPAge;
 						}

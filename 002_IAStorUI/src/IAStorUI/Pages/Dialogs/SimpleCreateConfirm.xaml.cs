@@ -37,6 +37,15 @@ namespace IAStorUI.Pages.Dialogs
             return true;
         }
 
+        /// <summary>
+        /// Creates the proposed volume and closes; the dialog result tells whether it was created.
+        /// </summary>
+        private void ConfirmButton_Click(object sender, RoutedEventArgs e)
+        {
+            var view = this.DataContext as IAStorViewModel.CreateVolume.ProposedNewArrayViewModel;
+            this.DialogResult = view != null && view.Create();
+        }
+
         private void BasePopup_Unloaded(object sender, RoutedEventArgs e)
         {
             IAStorViewModel.CreateVolume.ProposedNewArrayViewModel view = sender as IAStorViewModel.CreateVolume.ProposedNewArrayViewModel;

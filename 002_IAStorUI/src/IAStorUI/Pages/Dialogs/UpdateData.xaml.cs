@@ -2,7 +2,6 @@ namespace IAStorUI.Pages.Dialogs
 {
     using System.Diagnostics.CodeAnalysis;
     using System.Windows;
-    using IAStorViewModel.Providers;
 
     /// <summary>
     /// Interaction logic for UpdateData.xaml

@@ -2,8 +2,6 @@ using System.Windows.Controls;
 using IAStorUtil;
 using IAStorViewModel.DialogViewModels;
 using System.Windows;
-using IAStorViewModel.ProcessMonitor;
-using PSIUtility;
 
 namespace IAStorUI.Pages.Dialogs.CreateWizardTool
 {
@@ -30,7 +28,7 @@ namespace IAStorUI.Pages.Dialogs.CreateWizardTool
         /// </summary>
         private void ArrayAllocSlider_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
-            CreateWizardViewModel cwvm = sender as CreateWizardViewModel;
+            CreateWizardViewModel cwvm = DataContext as CreateWizardViewModel;
 
             // if the minimum value of the slider has changed, adjust accordingly
             if(cwvm != null)

@@ -4,7 +4,6 @@ using System.Windows;
 using IAStorUtil;
 using IAStorViewModel;
 using IAStorViewModel.DialogViewModels;
-using PSIUtility;
 
 
 namespace IAStorUI.Pages.Dialogs.CreateWizardTool
@@ -170,6 +169,11 @@ namespace IAStorUI.Pages.Dialogs.CreateWizardTool
 
         private void ConfirmCreateButton_Click(object sender, RoutedEventArgs e)
         {
+            CreateWizardViewModel vm = DataContext as CreateWizardViewModel;
+            if (vm != null && !vm.Create())
+            {
+                Actions.FailedAction.FailedActionMessage(null, vm.FailureMessage);
+            }
             this.Close();
         }
     }
