@@ -19,9 +19,9 @@ namespace IAStorUI
 		{
 			Application.Current.MainWindow = this;
 			FlowDirection = IntelVisualDesign.L10N.IntelVisualDesign.FlowDirection == "RightToLeft" ? FlowDirection.RightToLeft : FlowDirection.LeftToRight;
+			MenuPages = new ObservableCollection<BasePage> { new Status(), new Create(), new Manage(), new Preferences(), new Help() };
 			InitializeComponent();
 
-			MenuPages = new ObservableCollection<BasePage> { new Status(), new Create(), new Manage(), new Preferences(), new Help() };
 			foreach (var page in MenuPages)
 			{
 				page.MenuVisible = true;
