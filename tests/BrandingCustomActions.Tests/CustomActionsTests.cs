@@ -7,6 +7,9 @@ using Intel.Tools.DeviceManager;
 using Microsoft.Deployment.WindowsInstaller;
 using Xunit;
 
+// the custom actions keep their Properties and Log in static state, as in one msiexec process
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace BrandingCustomActions.Tests
 {
 	/// <summary>Runs the custom actions as msiexec would, on the example package and a device file of the test's own.</summary>
