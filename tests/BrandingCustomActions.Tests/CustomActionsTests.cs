@@ -52,6 +52,11 @@ namespace BrandingCustomActions.Tests
 
 		static Run Install(string switches, params string[] devices)
 		{
+			return InstallPackage(Package.Value, switches, devices);
+		}
+
+		static Run InstallPackage(string package, string switches, params string[] devices)
+		{
 			lock (Package)
 			{
 				var deviceFile = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xml");
@@ -60,7 +65,7 @@ namespace BrandingCustomActions.Tests
 				// as msiexec does, load the package's custom action assembly
 				Assert.NotNull(typeof(CustomActions).Assembly);
 				var log = new StringWriter();
-				var session = new Session(Package.Value, log);
+				var session = new Session(package, log);
 				session["IIF_MSI_SWITCHES"] = switches;
 				session.DoAction("SetTargetPath");
 				session.DoAction("PrepareInstall");
@@ -85,6 +90,18 @@ namespace BrandingCustomActions.Tests
 			Assert.Equal(InstallState.Absent, run.Session.Components["cmpDB_A170"].RequestState);
 			Assert.DoesNotContain("Action start: InstallDrivers", run.Log);
 			Assert.True(run.Devices[0].IsYellowBangPresent);
+		}
+
+		[Fact]
+		public void BrandingSharingComponentWithFilteredOneIsFiltered()
+		{
+			var package = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".msi");
+			File.Copy(Package.Value, package);
+			using (var update = Process.Start(new ProcessStartInfo("msibuild", "\"" + package + "\" -q \"UPDATE `DeviceBranding` SET `Component_`='cmpDB_A102' WHERE `ID`='DB_A2A3'\"") { UseShellExecute = false }))
+				update.WaitForExit();
+			var run = InstallPackage(package, "/nodrv", RaidController, IntelDriverPresent);
+			Assert.Equal(InstallState.Absent, run.Session.Components["cmpDB_A102"].RequestState);
+			Assert.Contains("elements that matched hardware, but failed the filter. Count = 2", run.Log);
 		}
 
 		[Fact]
