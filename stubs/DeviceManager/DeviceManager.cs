@@ -194,9 +194,9 @@ namespace Intel.Tools.DeviceManager
                         device.InfPath = destinationInfPath;
                         device.Driver = Path.GetFileNameWithoutExtension(infPath);
                         device.ConfigFlags &= ~(Device.CONFIGFLAG_REINSTALL | Device.CONFIGFLAG_FAILEDINSTALL);
+                        // setting the description writes the device file back
                         device.Description = model.Key;
                     }
-                devices.Save();
             }
         }
     }

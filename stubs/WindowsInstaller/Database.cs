@@ -181,21 +181,8 @@ namespace Microsoft.Deployment.WindowsInstaller
         {
             if (Array.IndexOf(mColumns, fieldName) < 0 || mDatabase == null)
                 throw new ArgumentOutOfRangeException("fieldName", "Unknown field: " + fieldName);
-            ExtractStream(mDatabase.FilePath, mStreamName, filePath);
-        }
-
-        internal static void ExtractStream(string database, string stream, string filePath)
-        {
-            using (var process = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("msiinfo", "extract \"" + database + "\" \"" + stream + "\"")
-            { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true }))
             using (var file = File.Create(filePath))
-            {
-                process.StandardOutput.BaseStream.CopyTo(file);
-                string error = process.StandardError.ReadToEnd();
-                process.WaitForExit();
-                if (process.ExitCode != 0)
-                    throw new InstallerException("Stream not found: " + stream + " " + error.Trim());
-            }
+                Msitools.Run(file, "msiinfo", "extract", mDatabase.FilePath, mStreamName);
         }
 
         public void Close() { }

@@ -11,6 +11,16 @@ namespace Microsoft.Deployment.WindowsInstaller
         /// <summary>Runs a tool and returns what it wrote; a non-zero exit is an InstallerException.</summary>
         internal static string Run(string tool, params string[] args)
         {
+            using (var output = new MemoryStream())
+            {
+                Run(output, tool, args);
+                return new StreamReader(new MemoryStream(output.ToArray())).ReadToEnd();
+            }
+        }
+
+        /// <summary>Runs a tool, copying what it writes to a stream; a non-zero exit is an InstallerException.</summary>
+        internal static void Run(Stream output, string tool, params string[] args)
+        {
             var info = new ProcessStartInfo(tool)
             {
                 UseShellExecute = false,
@@ -21,12 +31,11 @@ namespace Microsoft.Deployment.WindowsInstaller
                 info.Arguments += (info.Arguments.Length > 0 ? " " : "") + "\"" + arg.Replace("\"", "\\\"") + "\"";
             using (var process = Process.Start(info))
             {
-                string output = process.StandardOutput.ReadToEnd();
+                process.StandardOutput.BaseStream.CopyTo(output);
                 string error = process.StandardError.ReadToEnd();
                 process.WaitForExit();
                 if (process.ExitCode != 0)
                     throw new InstallerException(tool + " failed: " + error.Trim());
-                return output;
             }
         }
     }

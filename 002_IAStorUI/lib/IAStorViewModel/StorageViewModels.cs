@@ -15,7 +15,6 @@ namespace IAStorViewModel.DataViewModels
 	public class StorageItemViewModel : BaseViewModel
 	{
 		public string Name { get; set; }
-		public string Kind { get; set; }
 		public string Details { get; set; }
 		public override string ToString() { return Name; }
 	}
@@ -27,7 +26,6 @@ namespace IAStorViewModel.DataViewModels
 			Controller = controller.Name;
 			Disk = disk;
 			Name = disk.Model + " (" + disk.Id + ")";
-			Kind = "Disk";
 			Details = string.Format(CultureInfo.CurrentCulture, "{0} {1}, {2:N0} MB{3}{4}", disk.Type, disk.Model, disk.SizeMB,
 				disk.Locked ? ", locked" : string.Empty, string.IsNullOrEmpty(disk.Volume) ? string.Empty : ", member of " + disk.Volume);
 		}
@@ -43,7 +41,6 @@ namespace IAStorViewModel.DataViewModels
 		{
 			Volume = volume;
 			Name = volume.Name;
-			Kind = "Volume";
 			Details = string.Format(CultureInfo.CurrentCulture, "{0}, {1:N0} MB{2}, disks {3}", volume.RaidLevel, volume.SizeMB,
 				volume.StripSizeKB > 0 ? string.Format(CultureInfo.CurrentCulture, ", strip {0} KB", volume.StripSizeKB) : string.Empty,
 				string.Join(", ", volume.Disks));
@@ -57,7 +54,6 @@ namespace IAStorViewModel.DataViewModels
 		public ControllerViewModel(PsiController controller)
 		{
 			Name = controller.Name;
-			Kind = "Controller";
 			Disks = new ObservableCollection<DiskViewModel>(controller.Disks.Select(d => new DiskViewModel(controller, d)));
 			Volumes = new ObservableCollection<VolumeViewModel>(controller.Volumes.Select(v => new VolumeViewModel(v)));
 			Details = string.Format(CultureInfo.CurrentCulture, "{0} disks, {1} volumes", Disks.Count, Volumes.Count);
