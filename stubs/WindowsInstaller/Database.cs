@@ -34,8 +34,19 @@ namespace Microsoft.Deployment.WindowsInstaller
         /// <summary>Reads a table's columns, column types and rows from its IDT export.</summary>
         internal string[][] Export(string table, out string[] columns, out string[] types, out string key)
         {
-            var lines = Msitools.Run("msiinfo", "export", FilePath, table)
-                .Split(new[] { "\r\n", "\n" }, StringSplitOptions.None);
+            // msiinfo export also writes the table's binary fields to Binary/ in its working folder: run it in a temporary one
+            string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(folder);
+            string[] lines;
+            try
+            {
+                lines = Msitools.RunIn(folder, "msiinfo", "export", Path.GetFullPath(FilePath), table)
+                    .Split(new[] { "\r\n", "\n" }, StringSplitOptions.None);
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
             if (lines.Length < 3)
                 throw new InstallerException("Table not found: " + table);
             columns = lines[0].Split('\t');
@@ -182,7 +193,7 @@ namespace Microsoft.Deployment.WindowsInstaller
             if (Array.IndexOf(mColumns, fieldName) < 0 || mDatabase == null)
                 throw new ArgumentOutOfRangeException("fieldName", "Unknown field: " + fieldName);
             using (var file = File.Create(filePath))
-                Msitools.Run(file, "msiinfo", "extract", mDatabase.FilePath, mStreamName);
+                Msitools.Run(file, null, "msiinfo", "extract", mDatabase.FilePath, mStreamName);
         }
 
         public void Close() { }

@@ -11,18 +11,25 @@ namespace Microsoft.Deployment.WindowsInstaller
         /// <summary>Runs a tool and returns what it wrote; a non-zero exit is an InstallerException.</summary>
         internal static string Run(string tool, params string[] args)
         {
+            return RunIn(null, tool, args);
+        }
+
+        /// <summary>Runs a tool in a working folder (null: the current one) and returns what it wrote; a non-zero exit is an InstallerException.</summary>
+        internal static string RunIn(string folder, string tool, params string[] args)
+        {
             using (var output = new MemoryStream())
             {
-                Run(output, tool, args);
+                Run(output, folder, tool, args);
                 return new StreamReader(new MemoryStream(output.ToArray())).ReadToEnd();
             }
         }
 
-        /// <summary>Runs a tool, copying what it writes to a stream; a non-zero exit is an InstallerException.</summary>
-        internal static void Run(Stream output, string tool, params string[] args)
+        /// <summary>Runs a tool in a working folder (null: the current one), copying what it writes to a stream; a non-zero exit is an InstallerException.</summary>
+        internal static void Run(Stream output, string folder, string tool, params string[] args)
         {
             var info = new ProcessStartInfo(tool)
             {
+                WorkingDirectory = folder ?? string.Empty,
                 UseShellExecute = false,
                 RedirectStandardOutput = true,
                 RedirectStandardError = true,

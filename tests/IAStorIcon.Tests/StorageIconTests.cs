@@ -142,6 +142,7 @@ namespace IAStorIcon.Tests
 				{
 					var icon = new StorageIcon();
 					icon.Start();
+					Assert.True(Tray.PumpUntil(() => NotifyIcon(icon).Icon == StaticIcon("mNormalIcon")));
 					var states = new[]
 					{
 						Tuple.Create(SystemStateType.Error, "mErrorIcon"),
@@ -214,15 +215,30 @@ namespace IAStorIcon.Tests
 		}
 
 		[Fact]
-		public void OpeningConsoleLogsWhenItCannotStart()
+		public void OpeningConsoleStartsItFromBesideTheTray()
 		{
-			WithSettings();
-			Tray.Run(() =>
+			// the console runs under Mono until it misses WPF: Mono's assembly log shows where it was loaded from
+			var log = Path.Combine(Tray.SettingsFolder, "console-" + Guid.NewGuid().ToString("N") + ".log");
+			var console = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "IAStorUI.exe");
+			var before = Tray.DebugLog;
+			Environment.SetEnvironmentVariable("MONO_LOG_LEVEL", "info");
+			Environment.SetEnvironmentVariable("MONO_LOG_MASK", "asm");
+			Environment.SetEnvironmentVariable("MONO_LOG_DEST", log);
+			try
 			{
-				var icon = new StorageIcon();
-				Tray.Call(icon, "openUIConsole_Click", icon, EventArgs.Empty);
-				Assert.Contains("StorageIcon.cs. OpenUiConsole_Click:", Tray.DebugLog);
-			});
+				Tray.Run(() =>
+				{
+					var icon = new StorageIcon();
+					Tray.Call(icon, "openUIConsole_Click", icon, EventArgs.Empty);
+				});
+				Assert.True(Tray.PumpUntil(() => File.Exists(log) && File.ReadAllText(log).Contains("'" + console + "'")));
+				Assert.DoesNotContain("OpenUiConsole_Click:", Tray.DebugLog.Substring(before.Length));
+			}
+			finally
+			{
+				foreach (var name in new[] { "MONO_LOG_LEVEL", "MONO_LOG_MASK", "MONO_LOG_DEST" })
+					Environment.SetEnvironmentVariable(name, null);
+			}
 		}
 
 		[Fact]
