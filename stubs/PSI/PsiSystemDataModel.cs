@@ -13,32 +13,32 @@ namespace PSI
 {
     public class PsiDisk
     {
-        [XmlAttribute] public string Id;
-        [XmlAttribute] public string Model;
-        [XmlAttribute] public string Type = "SATA";
-        [XmlAttribute] public long SizeMB;
-        [XmlAttribute] public bool Locked;
-        [XmlAttribute] public string Password;
+        [XmlAttribute] public string Id { get; set; }
+        [XmlAttribute] public string Model { get; set; }
+        [XmlAttribute] public string Type { get; set; } = "SATA";
+        [XmlAttribute] public long SizeMB { get; set; }
+        [XmlAttribute] public bool Locked { get; set; }
+        [XmlAttribute] public string Password { get; set; }
         /// <summary>The volume the disk belongs to; none when it is free.</summary>
-        [XmlAttribute] public string Volume;
+        [XmlAttribute] public string Volume { get; set; }
 
         public bool IsFree => string.IsNullOrEmpty(Volume) && !Locked;
     }
 
     public class PsiVolume
     {
-        [XmlAttribute] public string Name;
-        [XmlAttribute] public string RaidLevel;
-        [XmlAttribute] public long SizeMB;
-        [XmlAttribute] public int StripSizeKB;
-        [XmlElement("Disk")] public List<string> Disks = new List<string>();
+        [XmlAttribute] public string Name { get; set; }
+        [XmlAttribute] public string RaidLevel { get; set; }
+        [XmlAttribute] public long SizeMB { get; set; }
+        [XmlAttribute] public int StripSizeKB { get; set; }
+        [XmlElement("Disk")] public List<string> Disks { get; set; } = new List<string>();
     }
 
     public class PsiController
     {
-        [XmlAttribute] public string Name;
-        [XmlElement("Disk")] public List<PsiDisk> Disks = new List<PsiDisk>();
-        [XmlElement("Volume")] public List<PsiVolume> Volumes = new List<PsiVolume>();
+        [XmlAttribute] public string Name { get; set; }
+        [XmlElement("Disk")] public List<PsiDisk> Disks { get; set; } = new List<PsiDisk>();
+        [XmlElement("Volume")] public List<PsiVolume> Volumes { get; set; } = new List<PsiVolume>();
     }
 
     [XmlRoot("Storage")]

@@ -98,6 +98,18 @@ namespace IAStorViewModel.Tests
 		}
 
 		[Fact]
+		public void QuickCreateTwiceNamesEachVolumeAfterTheControllersOwn()
+		{
+			Load(@"<Storage><Controller Name=""C"">" + string.Concat(Enumerable.Range(0, 6).Select(i =>
+				string.Format(@"<Disk Id=""Port{0}"" SizeMB=""1000""{1} />", i, i < 2 ? @" Volume=""Volume_0000""" : ""))) +
+				@"<Volume Name=""Volume_0000"" RaidLevel=""RAID1"" SizeMB=""1000""><Disk>Port0</Disk><Disk>Port1</Disk></Volume></Controller></Storage>");
+			for (int i = 0; i < 2; i++)
+				using (var proposal = new ProposedNewArrayViewModel("RAID1"))
+					Assert.True(proposal.Create(), proposal.FailureMessage);
+			Assert.Equal(new[] { "Volume_0000", "Volume_0001", "Volume_0002" }, Reread().Volumes.Select(v => v.Name));
+		}
+
+		[Fact]
 		public void UnlockAcceptsRightPasswordOnly()
 		{
 			var system = Load();
@@ -138,8 +150,11 @@ namespace IAStorViewModel.Tests
 			Assert.Equal(100, wizard.CreateVolumeData.Percentage);
 
 			wizard.ConfirmCreate = true;
+			var changed = new System.Collections.Generic.List<string>();
+			wizard.PropertyChanged += (sender, e) => changed.Add(e.PropertyName);
 			wizard.ListOfAvailableDisks[1].IsSelected = false;
 			Assert.False(wizard.CanCreate);
+			Assert.Contains(nameof(wizard.SelectedDisks), changed);
 			wizard.ListOfAvailableDisks[1].IsSelected = true;
 			wizard.VolumeName = "Boot";
 			Assert.False(wizard.Create());

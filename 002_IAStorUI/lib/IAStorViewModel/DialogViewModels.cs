@@ -54,7 +54,6 @@ namespace IAStorViewModel.DialogViewModels
 			CreateVolumeData.PropertyChanged += (sender, e) => OnPropertyChanged(nameof(VolumeSizeMB));
 			StripSizes = new[] { 4, 8, 16, 32, 64, 128 };
 			StripSizeKB = 16;
-			VolumeName = "Volume_0001";
 		}
 
 		public CreateVolumeData CreateVolumeData { get; private set; }
@@ -125,8 +124,11 @@ namespace IAStorViewModel.DialogViewModels
 			Controller = system.Controllers.FirstOrDefault(c => c.FreeDisks.Count() >= 2);
 			if (Controller == null)
 				return false;
+			// the first Volume_NNNN that the controller does not have yet
+			VolumeName = Enumerable.Range(0, 10000).Select(n => "Volume_" + n.ToString("D4")).First(name => Controller.Volumes.All(v => v.Name != name));
+			OnPropertyChanged(nameof(VolumeName));
 			foreach (var disk in Controller.FreeDisks)
-				ListOfAvailableDisks.Add(new SelectableDisk { Disk = disk, Changed = () => { OnPropertyChanged(nameof(VolumeSizeMB)); OnPropertyChanged(nameof(CanCreate)); } });
+				ListOfAvailableDisks.Add(new SelectableDisk { Disk = disk, Changed = () => { OnPropertyChanged(nameof(VolumeSizeMB)); OnPropertyChanged(nameof(CanCreate)); OnPropertyChanged(nameof(SelectedDisks)); } });
 			foreach (var type in TypesFor(ListOfAvailableDisks.Count))
 				VolumeTypes.Add(type);
 			SelectedType = VolumeTypes[0];

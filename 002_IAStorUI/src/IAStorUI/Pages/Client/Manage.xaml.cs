@@ -21,6 +21,7 @@ namespace IAStorUI.Pages.Client
 			KeyName = "Manage";
 
 			InitializeComponent();
+			MoreHelpButton.Click += (sender, e) => MainWindow.LaunchHelp(KeyName);
 		}
 		/// <summary>
 		/// Handles the Loaded event of the Page control.
