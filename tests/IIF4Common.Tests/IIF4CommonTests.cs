@@ -85,11 +85,12 @@ namespace IIF4Common.Tests
 			Assert.False(new OSInfo("NT.6.1.3").isCompatible(win7));
 
 			// isMoreSpecific ranks by version first, then by the fields that are set
-			Assert.NotEqual(win7.isMoreSpecific(any64), any64.isMoreSpecific(win7));
-			Assert.True(new OSInfo("NT.6.1").isMoreSpecific(new OSInfo("NT.6.2")));
-			Assert.False(new OSInfo("NT.6.2").isMoreSpecific(new OSInfo("NT.6.1")));
-			Assert.NotEqual(new OSInfo("NTamd64.6.1").isMoreSpecific(new OSInfo("NT.6.1")),
-				new OSInfo("NT.6.1").isMoreSpecific(new OSInfo("NTamd64.6.1")));
+			Assert.True(win7.isMoreSpecific(any64));
+			Assert.False(any64.isMoreSpecific(win7));
+			Assert.True(new OSInfo("NT.6.2").isMoreSpecific(new OSInfo("NT.6.1")));
+			Assert.False(new OSInfo("NT.6.1").isMoreSpecific(new OSInfo("NT.6.2")));
+			Assert.True(new OSInfo("NTamd64.6.1").isMoreSpecific(new OSInfo("NT.6.1")));
+			Assert.False(new OSInfo("NT.6.1").isMoreSpecific(new OSInfo("NTamd64.6.1")));
 			Assert.False(new OSInfo("NT.6.1").isMoreSpecific(new OSInfo("NT.6.1")));
 
 			Assert.True(new OSInfo("NTx64.6.1") == new OSInfo("NTamd64.6.1"));

@@ -457,8 +457,8 @@ namespace Intel.Deployment
 			bool thisIsSpecific = false;
 			bool dominantCheckPending = true;
 
-			int majorVerResult = compareVersion(other.MajorVer, MajorVer);
-			int minorVerResult = compareVersion(other.MinorVer, MinorVer);
+			int majorVerResult = compareVersion(MajorVer, other.MajorVer);
+			int minorVerResult = compareVersion(MinorVer, other.MinorVer);
 
 			if (majorVerResult == 1)
 			{
@@ -489,12 +489,12 @@ namespace Intel.Deployment
 				dominantCheckPending = false;
 			}
 
-			if (dominantCheckPending && compareDiscreteValues(other.Arch, Arch) == 1)
+			if (dominantCheckPending && compareDiscreteValues(Arch, other.Arch) == 1)
 			{
 				thisIsSpecific = true;
 				dominantCheckPending = false;
 			}
-			else if (dominantCheckPending && compareDiscreteValues(other.Arch, Arch) == 0)
+			else if (dominantCheckPending && compareDiscreteValues(Arch, other.Arch) == 0)
 			{
 				thisIsSpecific = false;
 				dominantCheckPending = true;
@@ -505,12 +505,12 @@ namespace Intel.Deployment
 				dominantCheckPending = false;
 			}
 
-			if (dominantCheckPending && compareDiscreteValues(other.ProductType, ProductType) == 1)
+			if (dominantCheckPending && compareDiscreteValues(ProductType, other.ProductType) == 1)
 			{
 				thisIsSpecific = true;
 				dominantCheckPending = false;
 			}
-			else if (dominantCheckPending && compareDiscreteValues(other.ProductType, ProductType) == 0)
+			else if (dominantCheckPending && compareDiscreteValues(ProductType, other.ProductType) == 0)
 			{
 				thisIsSpecific = false;
 				dominantCheckPending = true;
@@ -521,12 +521,12 @@ namespace Intel.Deployment
 				dominantCheckPending = false;
 			}
 
-			if (dominantCheckPending && compareDiscreteValues(other.SuiteMask, SuiteMask) == 1)
+			if (dominantCheckPending && compareDiscreteValues(SuiteMask, other.SuiteMask) == 1)
 			{
 				thisIsSpecific = true;
 				dominantCheckPending = false;
 			}
-			else if (dominantCheckPending && compareDiscreteValues(other.SuiteMask, SuiteMask) == 0)
+			else if (dominantCheckPending && compareDiscreteValues(SuiteMask, other.SuiteMask) == 0)
 			{
 				thisIsSpecific = false;
 				dominantCheckPending = true;
