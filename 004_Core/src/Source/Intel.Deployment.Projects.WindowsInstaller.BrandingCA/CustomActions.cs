@@ -154,6 +154,11 @@ namespace Intel.Deployment.Branding
                     session.DoAction(
                         "InstallDrivers", infInstallCAD);
                 }
+                else // InstallDrivers, which cleans up the temporary folder, does not run
+                {
+                    Log.WriteLine(@"Deleting directory recursively: " + infInstallCAD[CustomActions.cad_TemporaryFolder]);
+                    Directory.Delete(infInstallCAD[CustomActions.cad_TemporaryFolder], true);
+                }
             }
             else // /nodrv hides the /overall driver behavior
             {
@@ -271,7 +276,7 @@ namespace Intel.Deployment.Branding
             {
                 // get the temp dir
                 var temporaryFolder = Path.Combine(Path.GetTempPath(), session["ProductCode"]);
-                temporaryFolder = CreateTemporaryFolder(temporaryFolder);   //cleaned up in InstallDrivers
+                temporaryFolder = CreateTemporaryFolder(temporaryFolder);   //cleaned up in InstallDrivers, or where it is not scheduled
                 // extract msiDBexe from session
                 var msiDBexe = ExtractMsiDBexe(session, temporaryFolder);   // needed for extracting driver branding
 

@@ -45,8 +45,8 @@ namespace Intel
             {
                 db = dbList[i];
 
-                customActionData.Add(HardwareIDToken + i, db.HardwareID);
-                customActionData.Add(DeviceDescriptionToken + i, db.Description);
+                Extensions.Add(customActionData, HardwareIDToken + i, db.HardwareID);
+                Extensions.Add(customActionData, DeviceDescriptionToken + i, db.Description);
             }
             return customActionData;
         }

@@ -190,7 +190,7 @@ namespace Intel.Deployment.Branding
                 {
                     Log.WriteException("Unable to set target folder.");
                     Log.WriteException("Current:   " + Session["INSTALLFOLDER"]);
-                    Log.WriteException("Requested: " + Path.GetFullPath(TargetPath));
+                    Log.WriteException("Requested: " + TargetPath);
                     Log.WriteException(ex);
                 }
             }
