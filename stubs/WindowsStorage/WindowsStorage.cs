@@ -4,6 +4,11 @@ using System;
 using System.IO;
 using System.Threading.Tasks;
 
+namespace Windows.Storage.Streams
+{
+    public enum UnicodeEncoding { Utf8, Utf16LE }
+}
+
 namespace Windows.Storage
 {
     public enum CreationCollisionOption { ReplaceExisting }
@@ -44,9 +49,9 @@ namespace Windows.Storage
 
     public static class FileIO
     {
-        public static Task WriteTextAsync(StorageFile file, string contents)
+        public static Task WriteTextAsync(StorageFile file, string contents, Streams.UnicodeEncoding encoding)
         {
-            File.WriteAllText(file.Path, contents);
+            File.WriteAllText(file.Path, contents, encoding == Streams.UnicodeEncoding.Utf16LE ? System.Text.Encoding.Unicode : new System.Text.UTF8Encoding(false));
             return Task.FromResult(0);
         }
     }

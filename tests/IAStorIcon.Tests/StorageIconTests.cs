@@ -70,7 +70,9 @@ namespace IAStorIcon.Tests
 					icon = new StorageIcon();
 					icon.Start();
 					Assert.True(NotifyIcon(icon).Visible);
-					Assert.True(Tray.PumpUntil(() => NotifyIcon(icon).Icon == StaticIcon("mNormalIcon")));
+					Assert.Equal(StaticIcon("mNormalIcon"), NotifyIcon(icon).Icon);
+					Assert.Equal(Product, NotifyIcon(icon).Text);
+					Assert.True(Tray.PumpUntil(() => Shown(icon) != null));
 					Assert.Equal(Product, Shown(icon).Title);
 					Assert.Equal(EventSeverity.Information, Shown(icon).Severity);
 					icon.Stop();
@@ -125,6 +127,7 @@ namespace IAStorIcon.Tests
 			var task = Path.Combine(tasks, "IAStorIcon.xml");
 
 			StartProgram(root, tasks);
+			new System.Xml.XmlDocument().Load(task); // written in the encoding it declares
 			Assert.Contains("<LogonTrigger>", File.ReadAllText(task));
 			Assert.Contains("IAStorIcon.exe", File.ReadAllText(task));
 			File.SetLastWriteTimeUtc(task, new DateTime(2020, 1, 1));
@@ -142,7 +145,7 @@ namespace IAStorIcon.Tests
 				{
 					var icon = new StorageIcon();
 					icon.Start();
-					Assert.True(Tray.PumpUntil(() => NotifyIcon(icon).Icon == StaticIcon("mNormalIcon")));
+					Assert.True(Tray.PumpUntil(() => Shown(icon) != null)); // the first state's logon balloon
 					var states = new[]
 					{
 						Tuple.Create(SystemStateType.Error, "mErrorIcon"),

@@ -60,6 +60,8 @@ namespace IAStorIcon
                 {
                     Application.Exit();
                 }
+                // the elevated copy, if the user allowed it, runs in place of this one
+                Environment.Exit(0);
             }
             else
             {
@@ -144,7 +146,8 @@ namespace IAStorIcon
                                 });
 
                                 if (deleteTaskProcess != null)
-                                    deleteTaskProcess.WaitForExit();
+                                    using (deleteTaskProcess)
+                                        deleteTaskProcess.WaitForExit();
                             }
 
                             String xmlPath;
@@ -166,7 +169,7 @@ namespace IAStorIcon
                                         return;
                                     }
                                 }
-                                using (StreamWriter writer = new StreamWriter(xmlPath))
+                                using (StreamWriter writer = new StreamWriter(xmlPath, false, System.Text.Encoding.Unicode))
                                 {
                                     writer.Write(taskContent);
                                 }
@@ -189,7 +192,8 @@ namespace IAStorIcon
                                 if (create == null)
                                     return;
                                 else
-                                    create.WaitForExit();
+                                    using (create)
+                                        create.WaitForExit();
 
                             }
                             finally
@@ -213,7 +217,7 @@ namespace IAStorIcon
         private async static Task<string> WriteTaskFile(String taskContent)
         {
             StorageFile file = await ApplicationData.Current.LocalCacheFolder.CreateFileAsync(@"IAStorIcon.xml", CreationCollisionOption.ReplaceExisting);
-            await FileIO.WriteTextAsync(file, taskContent);
+            await FileIO.WriteTextAsync(file, taskContent, Windows.Storage.Streams.UnicodeEncoding.Utf16LE);
             return file.Path;
         }
 

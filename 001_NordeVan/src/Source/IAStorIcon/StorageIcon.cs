@@ -78,7 +78,7 @@ namespace IAStorIcon
             }
             catch( IOException )
             {
-                MessageBox.Show( "File not found", "Failure", MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1, MessageBoxOptions.RtlReading );
+                MessageBox.Show( "File not found", "Failure", MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1 );
             }
         }
 
@@ -96,8 +96,9 @@ namespace IAStorIcon
                     updatePreferences();
                 }
             }
-            catch( Exception )
+            catch( Exception ex )
             {
+                DebugLog.LogEvent( "StorageIcon.cs. ReloadSetting:" + ex.Message );
             }
         }
 
@@ -120,6 +121,7 @@ namespace IAStorIcon
                 }
 
                 this.mIcon.Text = this.ServiceNotRunningString;
+                this.mIcon.Icon = mNoServiceWarningIcon;
                 this.manager = new Manager();
                 this.manager.Relay.MessageEventHandler += this.EventPublisherClientMessageEventHandler;
 
@@ -137,8 +139,6 @@ namespace IAStorIcon
 
                 this.mIcon.BalloonTipClicked += this.openUIConsole_Click;
                 this.mIcon.DoubleClick += this.openUIConsole_Click;
-                this.mIcon.Text = this.ServiceNotRunningString;
-                this.mIcon.Icon = mNoServiceWarningIcon;
                 this.mIcon.Visible = this.mSettings.ShowIcon;
             }
             catch( InvalidOperationException ioException )
@@ -328,8 +328,9 @@ namespace IAStorIcon
                         updatePreferences();
                     }
                 }
-                catch( Exception )
+                catch( Exception ex )
                 {
+                    DebugLog.LogEvent( "StorageIcon.cs. EventSink_UserSettingsChanged:" + ex.Message );
                 }
             }
         }
