@@ -55,6 +55,7 @@ namespace IAStorUI.Pages.Client
 			{
 				FailedAction.FailedActionMessage(null, proposal.FailureMessage);
 			}
+			proposal.Dispose();
 		}
 	}
 }

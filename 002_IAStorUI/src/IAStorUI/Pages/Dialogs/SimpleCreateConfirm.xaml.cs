@@ -48,7 +48,7 @@ namespace IAStorUI.Pages.Dialogs
 
         private void BasePopup_Unloaded(object sender, RoutedEventArgs e)
         {
-            IAStorViewModel.CreateVolume.ProposedNewArrayViewModel view = sender as IAStorViewModel.CreateVolume.ProposedNewArrayViewModel;
+            IAStorViewModel.CreateVolume.ProposedNewArrayViewModel view = this.DataContext as IAStorViewModel.CreateVolume.ProposedNewArrayViewModel;
 
             if (view != null)
             {

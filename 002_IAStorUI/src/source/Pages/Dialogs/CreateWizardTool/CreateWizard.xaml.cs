@@ -36,6 +36,7 @@ namespace IAStorUI.Pages.Dialogs.CreateWizardTool
                 {
                     // Close this view, something bad is occurring
                     this.Close();
+                    return;
                 }
             }
 

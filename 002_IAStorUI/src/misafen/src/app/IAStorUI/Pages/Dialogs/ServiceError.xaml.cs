@@ -33,6 +33,8 @@ namespace IAStorUI.Pages.Dialogs
             timer.Interval = new TimeSpan(0, 0, timerInterval);
             timer.IsEnabled = false;
             timer.Tick += new EventHandler(timer_Tick);
+            // however the dialog is closed, the timer stops with it
+            Closed += delegate { timer.IsEnabled = false; };
 
         }
 
