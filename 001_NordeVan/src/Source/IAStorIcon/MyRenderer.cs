@@ -20,18 +20,18 @@ namespace IAStorIcon
                     fillColor = Color.White;
                 }
 
-                Rectangle r1 = new Rectangle( PixelFromTheTopLeftForDrawingArtifacts, 1, ART_CONSTS_AT_HI_CONTRAST, ART_CONSTS_AT_HI_CONTRAST );
-                Rectangle r2 = new Rectangle(
+                Rectangle shadowRectangle = new Rectangle( PixelFromTheTopLeftForDrawingArtifacts, 1, CheckBoxSizeAtHighContrast, CheckBoxSizeAtHighContrast );
+                Rectangle backgroundRectangle = new Rectangle(
                         PixelFromTheTopLeftForDrawingArtifacts + 1,
                         2,
-                        ART_CONSTS_AT_HI_CONTRAST - 2,
-                        ART_CONSTS_AT_HI_CONTRAST - 2 );
+                        CheckBoxSizeAtHighContrast - 2,
+                        CheckBoxSizeAtHighContrast - 2 );
 
                 using( SolidBrush shadowBrush = new SolidBrush( SystemColors.WindowFrame ) )
                 using( SolidBrush backgroundBrush = new SolidBrush( fillColor ) )
                 {
-                    e.Graphics.FillRectangle( shadowBrush, r1 );
-                    e.Graphics.FillRectangle( backgroundBrush, r2 );
+                    e.Graphics.FillRectangle( shadowBrush, shadowRectangle );
+                    e.Graphics.FillRectangle( backgroundBrush, backgroundRectangle );
                 }
 
                 e.Graphics.DrawImage( e.Image, new Point( 5, 3 ) );
@@ -40,6 +40,6 @@ namespace IAStorIcon
 
         // constants making the drawing artifacts in the function above easier to grok
         const int PixelFromTheTopLeftForDrawingArtifacts = 3;
-        const int ART_CONSTS_AT_HI_CONTRAST = 20;
+        const int CheckBoxSizeAtHighContrast = 20;
     }
 }

@@ -134,8 +134,7 @@ namespace IAStorIcon
                                 return;
                             else if (str.Contains(@"IAStorIcon"))
                             {
-                                Process deleteTaskProcess = null;
-                                deleteTaskProcess = Process.Start(new ProcessStartInfo
+                                Process deleteTaskProcess = Process.Start(new ProcessStartInfo
                                 {
                                     FileName = "SCHTASKS",
                                     Arguments = @"/DELETE /TN IAStorIcon /F",
@@ -238,7 +237,6 @@ namespace IAStorIcon
 
         static void domain_UnhandledException(object sender, UnhandledExceptionEventArgs e)
         {
-            Exception exception = e.ExceptionObject as Exception;
         }
     }
 }

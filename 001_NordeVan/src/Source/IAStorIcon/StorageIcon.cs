@@ -197,8 +197,7 @@ namespace IAStorIcon
             this.createContextMenu();
             mBalloonQueue = new BalloonQueue( mIcon );
             this.FileWatcher();
-            MyRenderer mRender = new MyRenderer();
-            this.mMenu.Renderer = mRender;
+            this.mMenu.Renderer = new MyRenderer();
         }
 
         void createContextMenu()
@@ -267,9 +266,6 @@ namespace IAStorIcon
         [SuppressMessage( "Microsoft.Security", "CA2103:ReviewImperativeSecurity" )]
         void EventPublisherClientMessageEventHandler( object sender, MessageEventArgs e )
         {
-            StringBuilder builder = new StringBuilder();
-            builder.AppendFormat( "TRAY got message with severity {0}", e.Severity.ToString() );
-
             if( this.showErrorBalloon )
             {
                 BalloonInfo balloonInfo = BalloonInfoFactory.GetLogOnBalloonInfo( e, this.PlatformString );
