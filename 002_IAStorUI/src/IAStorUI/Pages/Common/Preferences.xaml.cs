@@ -45,17 +45,17 @@ namespace IAStorUI.Pages.Common
 		/// </summary>
 		public void InitializeSubpages()
         {
-			var SSystemPage = new PreferencesSystem();
+			var systemPage = new PreferencesSystem();
 			var systemVM = new PreferencesSystemPageViewModel();
-			((BaseViewModel)systemVM).PropertyChanged += PageViewModel_PropertyChanged;
-			SSystemPage.DataContext = systemVM;
+			systemVM.PropertyChanged += PageViewModel_PropertyChanged;
+			systemPage.DataContext = systemVM;
 			systemVM.InitializeViewModel();
 
-			Subpages.Add(SSystemPage);
+			Subpages.Add(systemPage);
 
-			var EmailPage = new PreferencesEmail();
+			var emailPage = new PreferencesEmail();
 
-			Subpages.Add(EmailPage);
+			Subpages.Add(emailPage);
 		}
 
 		/// <summary>
@@ -68,18 +68,18 @@ namespace IAStorUI.Pages.Common
 			var menu = sender as ListBox;
 			if (menu != null && menu.SelectedIndex >= 0)
 			{
-				var newPAge = Subpages[menu.SelectedIndex];
+				var newPage = Subpages[menu.SelectedIndex];
 				if (SubPageContentFrame != null)
 				{
-					if (CurrentSubpage != newPAge)
+					if (CurrentSubpage != newPage)
 					{
 						if (CanChangeSubpage())
 						{
 							SubMenu.DataContext = this;
-							DataContext = newPAge.DataContext;
-							SubPageContentFrame.Navigate(newPAge);
+							DataContext = newPage.DataContext;
+							SubPageContentFrame.Navigate(newPage);
 							Grid.SetColumn(SelectedItemBorder, MenuPageContentColumn);
-							CurrentSubpage = newPAge;
+							CurrentSubpage = newPage;
 						}
                         else
                         {
