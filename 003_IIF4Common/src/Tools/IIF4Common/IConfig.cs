@@ -220,7 +220,7 @@ namespace Intel.Deployment
 			OSVERSIONINFOEX os = new OSVERSIONINFOEX();
 			os.dwOSVersionInfoSize = Marshal.SizeOf(typeof(OSVERSIONINFOEX));
 			GetVersionEx(ref os);
-			osInfo.ProductType = (int)os.wProductType;
+			osInfo.ProductType = os.wProductType;
 			osInfo.SuiteMask = os.wSuiteMask;
 
 			return osInfo;
