@@ -16,7 +16,7 @@ namespace Intel.Deployment.Branding
     /// </summary>
     public partial class CustomActions
     {
-        #region Patter String Types
+        #region Pattern String Types
 
         const string ActionBegin = @"----------> Action Begin";
         const string ActionComplete = @"----------> Action Complete";
@@ -104,7 +104,7 @@ namespace Intel.Deployment.Branding
             try
             {
                 Log.WriteLine(ActionBegin);
-                CustomActionData infInstallCAD;
+                CustomActionData deviceBrandingCAD;
                 CustomActionData driverCAD;
                 using (var deviceList = Device.GetList())
                 {
@@ -116,10 +116,10 @@ namespace Intel.Deployment.Branding
                     driverCAD                      = GetDriverCustomActionData(session, deviceList, allBrandings, willInstallDeviceBrandings);
                     VerifyDeviceBrandings(willInstallDeviceBrandings, deviceList);
                     SetComponentRequestStates(session, allBrandings, willInstallDeviceBrandings);
-                    infInstallCAD                  = willInstallDeviceBrandings.ToCustomActionData();
+                    deviceBrandingCAD              = willInstallDeviceBrandings.ToCustomActionData();
                 }
                 AddIIFMsiSwitchesToCAD(session, driverCAD);
-                ScheduleDeferredCustomActions(session, driverCAD, infInstallCAD);
+                ScheduleDeferredCustomActions(session, driverCAD, deviceBrandingCAD);
             }
             catch (Exception e)
             {
@@ -417,9 +417,9 @@ namespace Intel.Deployment.Branding
                 Log.WriteLine(ActionBegin);
 
                 var index           = 0;
-                const string prefix = @"^InfFile(\d+)$";
-                const string format = @"^HardwareIDInfFile(\d+)$";
-                string errorMessage = null;
+                const string infFilePattern = @"^InfFile(\d+)$";
+                const string hardwareIDInfFilePattern = @"^HardwareIDInfFile(\d+)$";
+                string driverStorePath = null;
                 bool rebootRequired = false;
                 bool systemRebootRequired = false;
                 var customActionData = session.CustomActionData;
@@ -430,7 +430,7 @@ namespace Intel.Deployment.Branding
                 {
                     foreach (var key in customActionData.Keys)
                     {
-                        if (Regex.IsMatch(key, prefix))
+                        if (Regex.IsMatch(key, infFilePattern))
                         {
                             hardwareIDs.Add(index++.ToString(), customActionData[key]);
                         }
@@ -440,12 +440,12 @@ namespace Intel.Deployment.Branding
                 {
                     foreach (var key in customActionData.Keys)
                     {
-                        if (Regex.IsMatch(key, format))
+                        if (Regex.IsMatch(key, hardwareIDInfFilePattern))
                         {
                             // Match @"^HardwareIDInfFile(\d+)$"
                             // Grab the integer and use it to select the same index
                             // number for the key in @"^HardwareID(\d+)$".
-                            index = int.Parse(Regex.Match(key, format).Groups[1].Value);
+                            index = int.Parse(Regex.Match(key, hardwareIDInfFilePattern).Groups[1].Value);
                             var hwID = Regex.Replace(customActionData[@"HardwareID" + index], @"\s", "").ToUpperInvariant();
                             var inf  = customActionData[customActionData[key]];
 
@@ -471,16 +471,16 @@ namespace Intel.Deployment.Branding
                         if (properties.Overall) // determines whether IIF passes in /overall (beta)
                         {
                             Log.WriteLine(@"Installing driver: '{0}'", inf);
-                            Driver.Install(inf, out rebootRequired, out errorMessage);
+                            Driver.Install(inf, out rebootRequired, out driverStorePath);
                         }
                         else
                         {
                             Log.WriteLine(@"Installing driver to device: '{0}' '{1}'", infHardwareID, inf);
-                            Driver.Install(infHardwareID, inf, out rebootRequired, out errorMessage);
+                            Driver.Install(infHardwareID, inf, out rebootRequired, out driverStorePath);
                         }
 
                         systemRebootRequired = rebootRequired || systemRebootRequired;
-                        Log.WriteLine(@"Driver store path: " + errorMessage);
+                        Log.WriteLine(@"Driver store path: " + driverStorePath);
                         Log.WriteLine(@"  Reboot required: " + rebootRequired);
                     }
                     catch (System.Runtime.InteropServices.SEHException ex)

@@ -161,21 +161,21 @@ namespace Intel.Deployment.Branding
         private string GetSwitchValue(string switchName)
         {
             string switchPattern = string.Format(switchPatternFormat, switchName + ":");
-            string targetPath;
+            string switchValue;
 
             // If the switch is given more than once, only the first one found is used.
             string sw = AllSwitches.FirstOrDefault((s) => Regex.IsMatch(s.Trim(), switchPattern, RegexOptions.IgnoreCase));
 
             if (string.IsNullOrWhiteSpace(sw))
             {
-                targetPath = string.Empty;
+                switchValue = string.Empty;
             }
             else
             {
                 // We can just grab group two because the format pattern starts with a - or /
-                targetPath = Regex.Match(sw.Trim(), switchPattern, RegexOptions.IgnoreCase).Groups[2].Value.Trim();
+                switchValue = Regex.Match(sw.Trim(), switchPattern, RegexOptions.IgnoreCase).Groups[2].Value.Trim();
             }
-            return targetPath;
+            return switchValue;
         }
 
         public void SetTargetPathIfSpecified()
