@@ -156,8 +156,7 @@ namespace Intel.Deployment.Branding
                 }
                 else // InstallDrivers, which cleans up the temporary folder, does not run
                 {
-                    Log.WriteLine(@"Deleting directory recursively: " + infInstallCAD[CustomActions.cad_TemporaryFolder]);
-                    Directory.Delete(infInstallCAD[CustomActions.cad_TemporaryFolder], true);
+                    DeleteTemporaryFolder(infInstallCAD);
                 }
             }
             else // /nodrv hides the /overall driver behavior
@@ -499,7 +498,7 @@ namespace Intel.Deployment.Branding
                         Log.WriteException(e);
                     }
                 }
-                DeleteTemporaryFolder(session);
+                DeleteTemporaryFolder(customActionData);
             }
             catch (Exception e)
             {
@@ -672,9 +671,9 @@ namespace Intel.Deployment.Branding
             return temporaryFolderBase;
         }
 
-        private static void DeleteTemporaryFolder(Session session)
+        private static void DeleteTemporaryFolder(CustomActionData customActionData)
         {
-            var folder = session.CustomActionData[CustomActions.cad_TemporaryFolder];
+            var folder = customActionData[CustomActions.cad_TemporaryFolder];
             Log.WriteLine(@"Deleting directory recursively: " + folder);
             Directory.Delete(folder, true);
         }
