@@ -8,7 +8,6 @@ using System.IO;
 using System.Linq;
 using System.Security.Permissions;
 using System.Security.Principal;
-using System.Text;
 using System.Windows.Forms;
 using IAStorCommon;
 using IAStorDataMgr;
